@@ -33,6 +33,7 @@ public class Converters : MonoBehaviour
             if (_couldProsses == true && characterBehaviour._isHoldingItem == true)
             {
                 _startTimer = true;
+                _couldProsses = false;
                 Destroy(_possible);
                 characterBehaviour._isHoldingItem = false;
             }

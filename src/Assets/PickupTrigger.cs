@@ -30,7 +30,7 @@ public class PickupTrigger : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.CompareTag("Item") || collision.CompareTag("Hoe") || collision.CompareTag("Shovel"))
+        if (collision.CompareTag("Item") || collision.CompareTag("Hoe") || collision.CompareTag("Shovel") || collision.CompareTag("ShopItem"))
         {
             player.ClearNearbyItem(collision.transform);
         }

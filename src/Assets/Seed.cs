@@ -107,7 +107,7 @@ public class Seed : MonoBehaviour
             Vector3Int cellPos = tilemap.WorldToCell(pos);
             transform.position = tilemap.GetCellCenterWorld(cellPos);
             transform.rotation = new Quaternion(0, 0, 0, 0);
-            if(collision.gameObject.CompareTag("Farm") && _growFinished == false)
+            if(collision.gameObject.CompareTag("Farm") && _growFinished == false && _wasPlanted == false)
             {
                 _wasPlanted = true;
                 _audioSource.Play();

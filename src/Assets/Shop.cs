@@ -90,6 +90,10 @@ public class Shop : MonoBehaviour
             );
 
             ShopItem tmp = newItem.GetComponent<ShopItem>();
+            if (i == 0) shopUIScript.shop1Price = tmp.price;
+            if (i == 1) shopUIScript.shop2Price = tmp.price;
+            if (i == 2) shopUIScript.shop3Price = tmp.price;
+            if (i == 3) shopUIScript.shop4Price = tmp.price;
 
             newItem.transform.SetParent(stands[i]);
             currentItems[i] = newItem;
