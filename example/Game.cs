@@ -46,6 +46,32 @@ public class Game
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraBehaviour>();
 
+        Tilemap farm = Make("Farm", 0, 0, "Farm").AddComponent<Tilemap>();
+        farm.gameObject.AddComponent<TilemapCollider2D>();
+        TileBase dug = new TileBase { name = "Dug" };
+        for (int x = -2; x <= 0; x++)
+        {
+            farm.SetTile(new Vector3Int(x, 3, 0), dug);
+        }
+
+        GameObject body = Make("Player", 0, 0, "Player", size: 0.8f);
+        body.layer = 2;
+        body.AddComponent<Rigidbody2D>();
+        body.AddComponent<AudioSource>().clip = Clip("plant");
+        CharacterBehaviour player = body.AddComponent<CharacterBehaviour>();
+        player._moveSpeed = 5;
+        player.tilemap = farm;
+        player.newTile = dug;
+        player.obstructorLayer = 1 << 6;
+        (player._eatSound, player._growling, player._seedDestroy) = (Clip("eat"), Clip("growl"), Clip("harvest"));
+        player.l_Pivot = Make("LeftArm", -0.4f, 0, parent: body);
+        player.r_Pivot = Make("RightArm", 0.4f, 0, parent: body);
+        player.normalPos = Make("Hand", 0, 0.8f, parent: body);
+        player.extendedPos = Make("ExtendedHand", 0, 3, parent: body);
+        GameObject zone = Make("PickUpZone", 0, 1, "PickUpZone", body, 1);
+        zone.layer = 2;
+        zone.AddComponent<PickupTrigger>().player = player;
+
         GameObject canvas = Make("Canvas", 0, 0);
         UiManager ui = canvas.AddComponent<UiManager>();
         ui.moneyCount = 20;
@@ -65,34 +91,8 @@ public class Game
             frame.AddComponent<Image>();
             frame.SetActive(false);
         }
-
-        Tilemap farm = Make("Farm", 0, 0, "Farm").AddComponent<Tilemap>();
-        farm.gameObject.AddComponent<TilemapCollider2D>();
-        TileBase dug = new TileBase { name = "Dug" };
-        for (int x = -2; x <= 0; x++)
-        {
-            farm.SetTile(new Vector3Int(x, 3, 0), dug);
-        }
-
-        GameObject body = Make("Player", 0, 0, "Player", size: 0.8f);
-        body.layer = 2;
-        body.AddComponent<Rigidbody2D>();
-        body.AddComponent<AudioSource>().clip = Clip("plant");
-        CharacterBehaviour player = body.AddComponent<CharacterBehaviour>();
-        player._moveSpeed = 5;
         player.hungerBar = bar;
-        player.tilemap = farm;
-        player.newTile = dug;
-        player.obstructorLayer = 1 << 6;
-        (player._eatSound, player._growling, player._seedDestroy) = (Clip("eat"), Clip("growl"), Clip("harvest"));
         (player.Death0, player.Death1, player.Death2, player.Death3, player.Death4, player.Death5) = (death[0], death[1], death[2], death[3], death[4], death[5]);
-        player.l_Pivot = Make("LeftArm", -0.4f, 0, parent: body);
-        player.r_Pivot = Make("RightArm", 0.4f, 0, parent: body);
-        player.normalPos = Make("Hand", 0, 0.8f, parent: body);
-        player.extendedPos = Make("ExtendedHand", 0, 3, parent: body);
-        GameObject zone = Make("PickUpZone", 0, 1, "PickUpZone", body, 1);
-        zone.layer = 2;
-        zone.AddComponent<PickupTrigger>().player = player;
 
         GameObject wheat = Drop("Wheat", 5);
         GameObject flour = Drop("Flour", 15);
@@ -193,9 +193,9 @@ public class Game
                     ui.ReloadMenu();
                     break;
                 case "move":
-                    Input.axes["Horizontal"] = float.Parse(word[1]);
-                    Input.axes["Vertical"] = float.Parse(word[2]);
-                    Wait(float.Parse(word[3]));
+                    Vector3 move = new Vector3(float.Parse(word[1]), float.Parse(word[2]), float.Parse(word[3]));
+                    (Input.axes["Horizontal"], Input.axes["Vertical"]) = (move.x, move.y);
+                    Wait(move.z);
                     Input.axes.Clear();
                     break;
                 case "aim":
@@ -263,6 +263,10 @@ public class Game
             .Where(t => t.GetComponent<Collider2D>() != null && !t.CompareTag("PickUpZone")).Select(t => t.gameObject.name));
         string line = $"{ui.dayText.text} | money{ui.moneyText.text} | hunger {p.currentHunger:0.0} bar ({c.r:0.00}, {c.g:0.00}, {c.b:0.00}) | at {At(p.transform.position)} facing {At(p.transform.up)}"
             + $" | holding {(held == "" ? "nothing" : held)} | prices " + string.Join(" ", new[] { s.shopUI1, s.shopUI2, s.shopUI3, s.shopUI4 }.Select(t => t.text.Trim(' ', ':')));
+        if (p.l_Pivot.transform.localScale.y > 1)
+        {
+            line += " | arms stretched";
+        }
         GameObject[] death = { p.Death0, p.Death1, p.Death2, p.Death3, p.Death4, p.Death5 };
         if (death.Any(d => d.activeSelf))
         {
