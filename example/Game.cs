@@ -1,6 +1,7 @@
 // The host's part, not the game's: builds the game's two scenes in code (0: main menu, 1: the farm),
 // as an inspector would set them, and plays them from typed commands that stand in for keyboard and mouse.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using TMPro;
@@ -248,6 +249,10 @@ public class Game
 
     static string At(Vector3 v) => $"({v.x:0.00}, {v.y:0.00})";
 
+    // what hangs on the player: its children with a collider, but for the pick-up zone
+    public static IEnumerable<string> Held(CharacterBehaviour p) => Enumerable.Range(0, p.transform.childCount).Select(p.transform.GetChild)
+        .Where(t => t.GetComponent<Collider2D>() != null && !t.CompareTag("PickUpZone")).Select(t => t.gameObject.name);
+
     // one line of what the screen shows
     static string Screen()
     {
@@ -259,8 +264,7 @@ public class Game
         UiManager ui = Object.FindAnyObjectByType<UiManager>();
         ShopUiSctipt s = Object.FindAnyObjectByType<ShopUiSctipt>();
         Color c = p.hungerBar.fill.color;
-        string held = string.Join(", ", Enumerable.Range(0, p.transform.childCount).Select(p.transform.GetChild)
-            .Where(t => t.GetComponent<Collider2D>() != null && !t.CompareTag("PickUpZone")).Select(t => t.gameObject.name));
+        string held = string.Join(", ", Held(p));
         string line = $"{ui.dayText.text} | money{ui.moneyText.text} | hunger {p.currentHunger:0.0} bar ({c.r:0.00}, {c.g:0.00}, {c.b:0.00}) | at {At(p.transform.position)} facing {At(p.transform.up)}"
             + $" | holding {(held == "" ? "nothing" : held)} | prices " + string.Join(" ", new[] { s.shopUI1, s.shopUI2, s.shopUI3, s.shopUI4 }.Select(t => t.text.Trim(' ', ':')));
         if (p.l_Pivot.transform.localScale.y > 1)

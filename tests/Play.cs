@@ -39,8 +39,7 @@ public abstract class Play
 
     protected static GameObject[] Named(string name) => Host.Active().Where(g => g.name == name).ToArray();
 
-    protected static string Held => Enumerable.Range(0, Player.transform.childCount).Select(Player.transform.GetChild)
-        .FirstOrDefault(t => t.GetComponent<Collider2D>() != null && !t.CompareTag("PickUpZone"))?.gameObject.name;
+    protected static string Held => Game.Held(Player).FirstOrDefault();
 
     protected static void Near(float x, float y, Vector3 v) =>
         Assert.True(Math.Abs(v.x - x) < 0.15f && Math.Abs(v.y - y) < 0.15f, $"{v} is not near ({x}, {y})");

@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public static T FindAnyObjectByType<T>() where T : Object => FindFirstObjectByType<T>();
 
-        public static T FindFirstObjectByType<T>() where T : Object => Host.Active().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindFirstObjectByType<T>() where T : Object => Host.All<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
@@ -177,9 +177,11 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Active() => SceneManager.objects.Where(g => g.activeInHierarchy);
 
+        internal static IEnumerable<T> All<T>() => Active().SelectMany(g => g.components).OfType<T>();
+
         static MonoBehaviour[] Behaviours(GameObject g) => g.components.OfType<MonoBehaviour>().ToArray();
 
-        static MonoBehaviour[] Behaviours() => Active().SelectMany(Behaviours).ToArray();
+        static MonoBehaviour[] Behaviours() => All<MonoBehaviour>().ToArray();
 
         // calls a message by name, private ones too; an exception is printed, as Unity's console does
         internal static void Send(GameObject g, string message, params object[] args)
@@ -246,7 +248,7 @@ namespace UnityEngine
                 {
                     Send(m, "FixedUpdate");
                 }
-                foreach (Rigidbody2D body in Active().SelectMany(g => g.components).OfType<Rigidbody2D>())
+                foreach (Rigidbody2D body in All<Rigidbody2D>())
                 {
                     body.transform.position += body.linearVelocity * Time.deltaTime;
                 }

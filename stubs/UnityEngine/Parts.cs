@@ -65,7 +65,7 @@ namespace UnityEngine.Tilemaps
         internal override IEnumerable<Bounds> Boxes()
         {
             Tilemap map = GetComponent<Tilemap>();
-            return map.tiles.Keys.Select(c => new Bounds(map.GetCellCenterWorld(c), new Vector3(1, 1))).ToArray();
+            return map.tiles.Keys.Select(c => new Bounds(map.GetCellCenterWorld(c), new Vector3(1, 1)));
         }
     }
 }

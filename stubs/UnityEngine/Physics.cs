@@ -39,7 +39,7 @@ namespace UnityEngine
             Colliders(layerMask).FirstOrDefault(c => c.Boxes().Any(b => Touch(b, new Bounds(point, size))));
 
         static IEnumerable<Collider2D> Colliders(int layerMask = ~0) =>
-            Host.Active().SelectMany(g => g.components).OfType<Collider2D>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0);
+            Host.All<Collider2D>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0);
 
         static bool Touch(Bounds a, Bounds b) =>
             Math.Abs(a.center.x - b.center.x) * 2 < a.size.x + b.size.x && Math.Abs(a.center.y - b.center.y) * 2 < a.size.y + b.size.y;
