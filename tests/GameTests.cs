@@ -160,7 +160,7 @@ public class DaysCarryingAndTheShop : Play
         Shop shop = Find<Shop>();
         GameObject[] stocked = shop.stands.Select(s => s.GetChild(0).gameObject).ToArray();
         GameObject drop = Spawn(Wheat, -4, -4);
-        Do("wait 29", "key Space");
+        Do("move 1 0 0.4", "key E", "wait 29", "key Space");
         Assert.Equal("Day: 0", Find<UiManager>().dayText.text);
         Do("wait 2", "key Space");
         Assert.Equal("Day: 1", Find<UiManager>().dayText.text);
@@ -170,6 +170,8 @@ public class DaysCarryingAndTheShop : Play
         Assert.True(drop == null);
         Assert.Null(Find<StarterCrop>());
         Assert.NotNull(Find<SiloS>()._key);
+        Do("key E");
+        Assert.Null(Held);
         Do("wait 120.1");
         Assert.Equal("Day: 2", Find<UiManager>().dayText.text);
     }
@@ -255,6 +257,9 @@ public class DaysCarryingAndTheShop : Play
         Assert.Null(Held);
         Assert.Equal(20, Find<UiManager>().moneyCount);
         Assert.Contains(Named("Food(Clone)"), f => f.transform.parent == null);
+        Spawn(Wheat, 5, 0.5f);
+        Do("move 0 1 0.5", "key E", "move 0 -1 0.5", "key E");
+        Assert.Equal(25, Find<UiManager>().moneyCount);
     }
 }
 
@@ -349,7 +354,9 @@ public class MillAndSilo : Play
     {
         Unlock("MillKey", -3);
         CarryWheat(-3);
-        Do("wait 5", "move 1 0 0.4", "key E", "wait 6");
+        Do("wait 5", "move 1 0 0.4", "key E");
+        Spawn(Wheat, -2.5f, 4.5f);
+        Do("wait 6");
         Assert.Equal("Flour(Clone)", Held);
         Assert.Single(Named("Flour(Clone)"));
         Assert.True(Player._isHoldingItem);
@@ -364,8 +371,14 @@ public class MillAndSilo : Play
         Assert.Contains("[sound] unlock", Output);
         CarryWheat(3);
         Assert.Empty(Named("Wheat(Clone)"));
-        Do("key Q", "key Q");
+        Do("move 0 -1 0.4", "key Q");
+        Assert.Empty(Named("Wheat(Clone)"));
+        Do("move 0 1 0.4", "key Q", "key Q");
         Near(5, 5, Named("Wheat(Clone)").Single().transform.position);
+        Do("move 1 0 0.4", "key E");
+        Spawn(Wheat, 2.5f, 4.5f);
+        Do("key E");
+        Assert.Null(Held);
     }
 
     [Fact]

@@ -54,7 +54,7 @@ public class Converters : MonoBehaviour
         if (_canBeUsed)
     {   
         Drops drop = collision.GetComponent<Drops>();
-        if (drop != null && drop._name == _takesIn && _startTimer == false)
+        if (drop != null && drop._name == _takesIn && _startTimer == false && collision.transform.parent == _player.transform)
         {
                 _couldProsses = true;
                 _possible = collision.gameObject;

@@ -29,7 +29,10 @@ public class Drops : MonoBehaviour
     public void GotBad()
     {
         Destroy(gameObject);
-        characterBehaviour._isHoldingItem = false;
+        if (transform.parent == _player.transform)
+        {
+            characterBehaviour._isHoldingItem = false;
+        }
     }
     private void OnTriggerEnter2D(Collider2D collision)
     {

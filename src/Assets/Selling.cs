@@ -16,40 +16,43 @@ public class Selling : MonoBehaviour
     public void Drop()
     {
         // Prüfe bei AABB wird nur überprüft ob eine Kollision vorliegt, die rotation des characters spielt da keine rolle, keine abstoßungsvektoren
-         Collider2D hit = Physics2D.OverlapBox(box.bounds.center,
+         Collider2D[] hits = Physics2D.OverlapBoxAll(box.bounds.center,
                                                  box.bounds.size,
                                                  0f);
-        // check if null
-        if (hit == null)
+        // check if empty
+        if (hits.Length == 0)
         {
             Debug.Log("Kein Objekt im Verkaufsbereich.");
             return;
         }
-        // check if the collided object has tag "Item"
-        if (!hit.CompareTag("Item"))
+        foreach (Collider2D hit in hits)
         {
-            return;
-        }
-        // gets ShopItem.cs
-        ShopItem shopItem = hit.GetComponent<ShopItem>();
+            // check if the collided object has tag "Item"
+            if (!hit.CompareTag("Item"))
+            {
+                continue;
+            }
+            // gets ShopItem.cs
+            ShopItem shopItem = hit.GetComponent<ShopItem>();
 
-        if (shopItem == null)
-        {
-            Debug.LogError("Getroffenes Objekt hat kein ShopItem!");
-            return;
-        }
+            if (shopItem == null)
+            {
+                Debug.LogError("Getroffenes Objekt hat kein ShopItem!");
+                continue;
+            }
 
-        if (uiManager == null)
-        {
-            Debug.LogError("UiManager fehlt!");
-            return;
-        }
-        if (shopItem._isSellable == true)
-        {
-            uiManager.moneyCount += shopItem.sellPrice;
+            if (uiManager == null)
+            {
+                Debug.LogError("UiManager fehlt!");
+                return;
+            }
+            if (shopItem._isSellable == true)
+            {
+                uiManager.moneyCount += shopItem.sellPrice;
 
-            UnityEngine.Object.Destroy(hit.gameObject);
-            _sellAudio.Play();
+                UnityEngine.Object.Destroy(hit.gameObject);
+                _sellAudio.Play();
+            }
         }
     }
 }

@@ -35,8 +35,8 @@ namespace UnityEngine
             Colliders(layerMask).FirstOrDefault(c => c.Boxes().Any(b => Near(point, b, radius)));
 
         // without a mask, layer 2 (Ignore Raycast) is skipped
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = ~4) =>
-            Colliders(layerMask).FirstOrDefault(c => c.Boxes().Any(b => Touch(b, new Bounds(point, size))));
+        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = ~4) =>
+            Colliders(layerMask).Where(c => c.Boxes().Any(b => Touch(b, new Bounds(point, size)))).ToArray();
 
         static IEnumerable<Collider2D> Colliders(int layerMask = ~0) =>
             Host.All<Collider2D>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0);

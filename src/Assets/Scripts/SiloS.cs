@@ -44,7 +44,11 @@ public class SiloS : MonoBehaviour
 
     private void Update()
     {
-
+        if (_couldTakeOut && Input.GetKeyDown(KeyCode.Q) && _stored > 0)
+        {
+            Instantiate(_takenCrop, transform.position + new Vector3(2f, 0f), Quaternion.identity);
+            _stored = _stored - 1;
+        }
     }
 
     private void OnTriggerEnter2D(Collider2D collision)
@@ -53,7 +57,7 @@ public class SiloS : MonoBehaviour
         {
             Drops drop = collision.GetComponent<Drops>();
 
-            if (drop != null && drop._name == _takesIn)
+            if (drop != null && drop._name == _takesIn && collision.transform.parent == _player.transform)
             {
                 if (_stored < _storageSize)
                 {
@@ -86,14 +90,17 @@ public class SiloS : MonoBehaviour
         {
             if (collision.CompareTag("PickUpZone"))
             {
-                if (Input.GetKeyDown(KeyCode.Q) && _stored > 0)
-                {
-                    Instantiate(_takenCrop, transform.position + new Vector3(2f, 0f), Quaternion.identity);
-                    _stored = _stored - 1;
-                }
+                _couldTakeOut = true;
             }
         }
         
+    }
+    private void OnTriggerExit2D(Collider2D collision)
+    {
+        if (collision.CompareTag("PickUpZone"))
+        {
+            _couldTakeOut = false;
+        }
     }
 
     public void SearchKey()
