@@ -50,7 +50,7 @@ public class Selling : MonoBehaviour
             {
                 uiManager.moneyCount += shopItem.sellPrice;
 
-                UnityEngine.Object.Destroy(hit.gameObject);
+                Destroy(hit.gameObject);
                 _sellAudio.Play();
             }
         }
