@@ -48,8 +48,8 @@ public class Seed : MonoBehaviour
         _currentImage = _states[_currentState];
         _sr.sprite = _currentImage;
         _canIt = true;
-        GameObject gameObject = GameObject.FindGameObjectWithTag("Farm");
-        tilemap = gameObject.GetComponent<Tilemap>();
+        GameObject farms = GameObject.FindGameObjectWithTag("Farm");
+        tilemap = farms.GetComponent<Tilemap>();
     }
     void Update()
     {
