@@ -64,7 +64,7 @@ public class CharacterBehaviour : MonoBehaviour
         _rb = GetComponent<Rigidbody2D>();
         selling = FindAnyObjectByType<Selling>();
         trigger = FindAnyObjectByType<PickupTrigger>();
-        itemValue = trigger.GetComponent<PickupTrigger>()._itemValue;
+        itemValue = trigger._itemValue;
         uiManager = FindAnyObjectByType<UiManager>();
         _playerAudio = GetComponent<AudioSource>();
     }
