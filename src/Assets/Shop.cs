@@ -89,16 +89,15 @@ public class Shop : MonoBehaviour
                 stands[i].rotation
             );
 
-            ShopItem tmp = newItem.GetComponent<ShopItem>();
-            if (i == 0) shopUIScript.shop1Price = tmp.price;
-            if (i == 1) shopUIScript.shop2Price = tmp.price;
-            if (i == 2) shopUIScript.shop3Price = tmp.price;
-            if (i == 3) shopUIScript.shop4Price = tmp.price;
+            ShopItem spawnedItem = newItem.GetComponent<ShopItem>();
+            if (i == 0) shopUIScript.shop1Price = spawnedItem.price;
+            if (i == 1) shopUIScript.shop2Price = spawnedItem.price;
+            if (i == 2) shopUIScript.shop3Price = spawnedItem.price;
+            if (i == 3) shopUIScript.shop4Price = spawnedItem.price;
 
             newItem.transform.SetParent(stands[i]);
             currentItems[i] = newItem;
             
-            ShopItem spawnedItem = newItem.GetComponent<ShopItem>();
             if (spawnedItem != null && spawnedItem.isUnique)
             {
                 spawnedThisRound.Add(spawnedItem.uniqueID);
